@@ -21,7 +21,7 @@ namespace LogicBreaksRecorder
             {
                 var harmony = new Harmony("sentinel.logic.recorder");
 
-                // 1. Initialize Log Path ASAP
+                // Initialize Log Path ASAP
                 var modData = ModLister.GetActiveModWithIdentifier("sentinel.logic.recorder");
                 // Without an active mod of this identifier, setup ends silently, with no file and
                 // no patch.
@@ -31,7 +31,7 @@ namespace LogicBreaksRecorder
                 // Overwrites any earlier session's file.
                 File.WriteAllText(_logPath, $"[LOGIC BREAKS SESSION: {DateTime.Now}]\n");
 
-                // 2. Hook Log.Error
+                // Hook Log.Error
                 var errorMethod = AccessTools.Method(typeof(Log), "Error", new Type[] { typeof(string) });
                 if (errorMethod != null)
                 {
